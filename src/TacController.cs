@@ -405,7 +405,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				this._tacItems.Keys.CopyTo(keys, 0); 
 				// The phase order is pre-install, then install, then post-install, and it lines up
 				// index for index with phaseMessage. Both arrays must keep the same length.
-				SetupPhase[] phases = {SetupPhase.Unknown, SetupPhase.Install, SetupPhase.PostInstall};
+				SetupPhase[] phases = {SetupPhase.PreInstall, SetupPhase.Install, SetupPhase.PostInstall};
 
 				_progressMessage = "Starting application";
 				_progressThread = new Thread(new ThreadStart(progressFunc));
@@ -445,7 +445,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
             TacItemDescriptor tacItemDescriptor = _tacItems[item] as TacItemDescriptor;
             if (tacItemDescriptor != null)
             {
-                if (phase == SetupPhase.Unknown)
+                if (phase == SetupPhase.PreInstall)
                 {
                     ITacSetupPrePhase tac = tacItemDescriptor.Item as DRAVEVIO.Robotics.Taf.Base.ITacSetupPrePhase;
                     if (tac != null)

@@ -668,7 +668,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                                                                         new IntPtr(appRootObj.GetHashCode()));
                                 context.ContainerContext = containerContext;
                                 
-                                _tacController.RegisterItem(ref appRootObj, info.InitParam, ref context, TacItemDescriptor.ItemType.AppRoot);
+                                _tacController.RegisterItem(ref appRootObj, info.InitData, ref context, TacItemDescriptor.ItemType.AppRoot);
                                 int time_end = Environment.TickCount;
                                 NetTrace.Write(string.Format("[TafMaster] AppRootItem : '{0}' created - {1} ms [{2}]\n",
                                                                 info.ControlType, ((Int32)(time_end - time_start)), time_end));

@@ -1,0 +1,51 @@
+// Stand-in for the framework's message reflector (DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime, see
+// README): every message becomes one trace line.
+using DRAVEVIO.Robotics.Dcl;
+
+namespace DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime
+{
+    /// <summary>
+    /// A message with its value and data.
+    /// </summary>
+    public class TafReflectionMessage
+    {
+        internal readonly string _message;
+        internal readonly string _value;
+
+        public TafReflectionMessage(string message, string value)
+        {
+            _message = message;
+            _value = value;
+        }
+
+        /// <summary>
+        /// The sender is not part of the trace line.
+        /// </summary>
+        public TafReflectionMessage(string message, string value, object sender) : this(message, value)
+        {
+        }
+
+        public object Data { get; set; }
+    }
+
+    /// <summary>
+    /// Sends messages to the framework; here each is traced.
+    /// </summary>
+    public static class TafReflector
+    {
+        public static void SendTafReflectorMessage(TafReflectionMessage message)
+        {
+            NetTrace.Write("[TafReflector] {0} {1} {2}\n", message._message, message._value, message.Data);
+        }
+
+        public static void ActivateTafCloseButton()
+        {
+            NetTrace.Write("[TafReflector] CLOSEBUTTON ACTIVATE\n");
+        }
+
+        public static void DecactivateTafCloseButton()
+        {
+            NetTrace.Write("[TafReflector] CLOSEBUTTON DEACTIVATE\n");
+        }
+    }
+}

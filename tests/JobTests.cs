@@ -1,0 +1,46 @@
+using System;
+using System.Windows.Forms;
+using DRAVEVIO.Robotics.WinCore.TPAppFwk.Base;
+using Xunit;
+
+namespace TafMaster.Tests
+{
+    /// <summary>
+    /// One test for each job of the master, driven as the host drives it.
+    /// </summary>
+    public class JobTests
+    {
+        [Fact]
+        public void StartUp_CreatesTheInvisibleAppRoot_AndRefusesAScreen()
+        {
+            using (Pendant p = new Pendant())
+            {
+                p.Core.AppRootCtrl = Pendant.Info<TpsAppRootCtrl>(TacContainerType.Invisible, "root");
+                Assert.True(p.Master.CreateAppRootItem());
+                Assert.Contains("AppRootItem : 'TafMaster.Tests.TpsAppRootCtrl' created", p.Trace);
+                Assert.True(p.Master.CreateSystemItems());
+                Assert.Contains("TpsAppRootCtrl.Install root", Calls.Log);
+            }
+            using (Pendant p = new Pendant())
+            {
+                p.Core.AppRootCtrl = Pendant.Info<TpsAppRootCtrl>(TacContainerType.Screen);
+                Assert.ThrowsAny<Exception>(() => p.Master.CreateAppRootItem());
+                Assert.DoesNotContain("created", p.Trace);
+            }
+        }
+
+        [Fact]
+        public void SystemItems_InstallPhaseByPhase_AppRootFirst_ThenStartupReady()
+        {
+            using (Pendant p = new Pendant())
+            {
+                p.Start(Pendant.Info<TpsAppRootCtrl>(TacContainerType.Invisible, "root"),
+                        Pendant.Info<Component>(TacContainerType.Invisible, "sys"));
+                Assert.Equal(new[] { "TpsAppRootCtrl.PreInstall root", "Component.PreInstall sys",
+                                     "TpsAppRootCtrl.Install root", "Component.Install sys",
+                                     "TpsAppRootCtrl.PostInstall root", "Component.PostInstall sys" }, Calls.Log);
+                Assert.EndsWith("STARTUPREADY", p.Trace.TrimEnd());
+            }
+        }
+    }
+}
