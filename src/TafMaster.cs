@@ -309,12 +309,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                         TafReflector.ActivateTafCloseButton();
 
-                        // This runs after _activeCtrl has been updated, so the new screen becomes
-                        // the top of the stack. If setAsActiveCtrl is false, the previous active
-                        // item is pushed again here instead.
+                        // The new screen becomes the top of the stack, also when setAsActiveCtrl is
+                        // false (system items), where it is not the active item.
                         if (context.ContainerType == TacContainerType.Screen || context.ContainerType == TacContainerType.SDKScreen)
                         {
-                            _activeViewCtrlArr.Add(_activeCtrl);
+                            _activeViewCtrlArr.Add(tacCtrl);
                         }
                     }
                 }

@@ -42,5 +42,20 @@ namespace TafMaster.Tests
                 Assert.EndsWith("STARTUPREADY", p.Trace.TrimEnd());
             }
         }
+
+        [Fact]
+        public void SystemScreen_StaysOnTheStack_AndIsActiveAgainWhenTheViewAboveCloses()
+        {
+            using (Pendant p = new Pendant())
+            {
+                p.Start(null, Pendant.Info<SystemScreen>());
+                SystemScreen system = (SystemScreen)Calls.Views[0];
+                p.Open<ViewA>();
+                Assert.False(p.Master.CloseActiveViewItem());
+                Assert.Same(system, p.Master.GetActiveItem());
+                Assert.True(system.Visible);
+                Assert.Equal("SystemScreen.Notify True", Calls.Log[Calls.Log.Count - 1]);
+            }
+        }
     }
 }
