@@ -1289,7 +1289,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     Object item = _activeViewCtrlArr[_activeViewCtrlArr.Count - 1];
                     _activeViewCtrlArr.Remove(item);
 
-                    Control ctrl = item as Control;
+                    Control ctrl = ((TacObject)item).Control as Control;
 
                     if (ctrl != null)
                     {

@@ -57,5 +57,30 @@ namespace TafMaster.Tests
                 Assert.Equal("SystemScreen.Notify True", Calls.Log[Calls.Log.Count - 1]);
             }
         }
+
+        [Fact]
+        public void Switch_ActivatesThePressedView_AndThePreviousStackedOne()
+        {
+            using (Pendant p = new Pendant())
+            {
+                ViewA a = p.Open<ViewA>();
+                ViewB b = p.Open<ViewB>();
+                Calls.Log.Clear();
+                ((Button)p.Core.GetTaskBarButton(a)).PerformClick();
+                Assert.Equal(new[] { "ViewB.Deactivate", "ViewB.Notify False", "ViewA.Activate", "ViewA.Notify True" }, Calls.Log);
+                Assert.True(a.Visible);
+                Assert.False(b.Visible);
+                Assert.Same(a, p.Master.GetActiveItem());
+                Assert.Equal(p.ContextOf(a), p.Master.GetContainerContextForActiveItem());
+                Assert.Equal(p.ContextOf(a), p.Master.GetContextObjectForActiveItem().ContainerContext);
+
+                Assert.True(p.Master.ActivatePreviousItem());
+                Assert.True(b.Visible);
+                Assert.Same(b, p.Master.GetActiveItem());
+                Assert.True(p.Master.ActivatePreviousItem());
+                Assert.Same(a, p.Master.GetActiveItem());
+                Assert.False(p.Master.ActivatePreviousItem());
+            }
+        }
     }
 }
