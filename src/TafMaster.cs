@@ -1026,6 +1026,14 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                             _activeCtrl = null;
                         }
                     }
+                    else if (context.ContainerType == TacContainerType.Dialog && _activeCtrl != null
+                        && _activeCtrl.Control == topViewControl)
+                    {
+                        // The active dialog was opened by CreateItem, which pushed the view under
+                        // it: that view is the active item again.
+                        _activeCtrl = (TacObject)_activeViewCtrlArr[_activeViewCtrlArr.Count - 1];
+                        _activeViewCtrlArr.RemoveAt(_activeViewCtrlArr.Count - 1);
+                    }
 
                     _internalSite.RemoveControl(context, topViewControl);
 

@@ -44,6 +44,30 @@ namespace TafMaster.Tests
         }
 
         [Fact]
+        public void Dialog_IsTheOnlyOne_AndClosingItMakesTheViewBelowActive()
+        {
+            using (Pendant p = new Pendant())
+            {
+                ViewA a = p.Open<ViewA>();
+                DialogView dialog = p.Open<DialogView>(TacContainerType.Dialog);
+                Assert.True(dialog.Visible);
+                Assert.ThrowsAny<Exception>(() => p.Launch(Pendant.Info<DialogView>(TacContainerType.Dialog)));
+
+                Calls.Log.Clear();
+                TacContainerContext containerContext = p.ContextOf(dialog);
+                p.Master.CloseItem(ref containerContext);
+                Assert.True(dialog.IsDisposed);
+                Assert.Same(a, p.Master.GetActiveItem());
+                Assert.True(a.Visible);
+                Assert.DoesNotContain("ViewA.Activate", Calls.Log);
+
+                Assert.False(p.Master.CloseActiveViewItem());
+                Assert.True(a.IsDisposed);
+                Assert.Null(p.Master.GetActiveItem());
+            }
+        }
+
+        [Fact]
         public void SystemScreen_StaysOnTheStack_AndIsActiveAgainWhenTheViewAboveCloses()
         {
             using (Pendant p = new Pendant())
