@@ -68,11 +68,15 @@ namespace TafMaster.Tests
                 TacLaunchInfo single = Pendant.Info<ViewA>();
                 single.CreateNewInstance = false;
                 TacContainerContext first = p.Create(single);
+                object view = p.Master.GetActiveItem();
+                p.Open<ViewB>();
                 Assert.Equal(first, p.Create(single));
+                Assert.Same(view, p.Master.GetActiveItem());
+                Assert.True(((ViewA)view).Visible);
 
                 TacLaunchInfo sdk = Pendant.Info<SdkView>(TacContainerType.SDKScreen);
                 Assert.Equal(p.Create(sdk), p.Create(sdk));
-                Assert.Equal(2, p.Core.ButtonsCount);
+                Assert.Equal(3, p.Core.ButtonsCount);
             }
         }
 

@@ -43,6 +43,11 @@ namespace TafMaster.Tests
                 noContext.ControlType = null;
                 Assert.False(p.Launch(noContext));
                 Assert.Equal(UIShowTacLaunchInfo.StatusValues.ErrorBuildTackContext, noContext.Status);
+
+                UIShowTacLaunchInfo unknownType = Pendant.UIShow<ViewB>();
+                unknownType.ControlType = "TafMaster.Tests.NoSuchView";
+                Assert.False(p.Launch(unknownType));
+                Assert.Equal(UIShowTacLaunchInfo.StatusValues.ErrorGetType, unknownType.Status);
                 Assert.Equal(1, p.Core.ButtonsCount);
             }
         }

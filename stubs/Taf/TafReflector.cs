@@ -1,5 +1,6 @@
 // Stand-in for the framework's message reflector (DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime, see
-// README): every message becomes one trace line.
+// README): every message becomes one trace line; the close-button messages also reach the core.
+using System;
 using DRAVEVIO.Robotics.Dcl;
 
 namespace DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime
@@ -33,6 +34,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime
     /// </summary>
     public static class TafReflector
     {
+        /// <summary>
+        /// Hands the close-button messages on to the core: true to activate, false to deactivate.
+        /// </summary>
+        public static event Action<bool> CloseButtonChanged;
+
         public static void SendTafReflectorMessage(TafReflectionMessage message)
         {
             NetTrace.Write("[TafReflector] {0} {1} {2}\n", message._message, message._value, message.Data);
@@ -41,11 +47,13 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime
         public static void ActivateTafCloseButton()
         {
             NetTrace.Write("[TafReflector] CLOSEBUTTON ACTIVATE\n");
+            if (CloseButtonChanged != null) CloseButtonChanged(true);
         }
 
         public static void DecactivateTafCloseButton()
         {
             NetTrace.Write("[TafReflector] CLOSEBUTTON DEACTIVATE\n");
+            if (CloseButtonChanged != null) CloseButtonChanged(false);
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Resources;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.WinCore.TPAppFwk.Base;
 using DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime;
+using DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime;
 
 namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Core
 {
@@ -19,6 +20,9 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Core
         #region Private fields
 
         private readonly Panel _viewArea = new Panel();
+        private readonly Button _close = new Button();
+        // Set by the master's CLOSEBUTTON ACTIVATE, cleared by CLOSEBUTTON DEACTIVATE.
+        private bool _closeButtonActive;
         private readonly FlowLayoutPanel _taskBar = new FlowLayoutPanel();
         // The taskbar button of each view that has one.
         private readonly Hashtable _taskBarButtons = new Hashtable();
@@ -40,10 +44,12 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Core
             Controls.Add(_viewArea);
             Controls.Add(_taskBar);
 
-            Button close = new Button();
-            close.Text = "Close";
-            close.Click += delegate { Run("Close", delegate { Master.CloseActiveViewItem(); }); };
-            _taskBar.Controls.Add(close);
+            _close.Text = "Close";
+            _close.Visible = false;
+            _close.Click += delegate { Run("Close", delegate { Master.CloseActiveViewItem(); }); };
+            _taskBar.Controls.Add(_close);
+            TafReflector.CloseButtonChanged += TafReflector_CloseButtonChanged;
+            Disposed += delegate { TafReflector.CloseButtonChanged -= TafReflector_CloseButtonChanged; };
         }
 
         #endregion
@@ -89,28 +95,53 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Core
         /// </summary>
         private void TaskBarButton_Pressed(object sender, EventArgs e)
         {
-            Run("TaskBarButtonPressed", delegate
-            {
-                object active = Master.GetActiveItem();
-                if (active is Control)
-                {
-                    ((Control)active).Hide();
-                    Master.DeactivateItem(ref active);
-                }
-                object view = ((TaskBarButton)sender).View;
-                ((Control)view).Show();
-                Master.ActivateItem(ref view);
-            });
+            Run("TaskBarButtonPressed", delegate { SwitchTo(((TaskBarButton)sender).View); });
         }
 
         /// <summary>
-        /// The master reports its errors by throwing; the core traces them and goes on.
+        /// Hides and deactivates the active item, then shows and activates the view.
+        /// </summary>
+        private void SwitchTo(object view)
+        {
+            object active = Master.GetActiveItem();
+            if (active is Control)
+            {
+                ((Control)active).Hide();
+                Master.DeactivateItem(ref active);
+            }
+            ((Control)view).Show();
+            Master.ActivateItem(ref view);
+        }
+
+        /// <summary>
+        /// The master activates the Close button for a new or activated item and deactivates it
+        /// when no view is left.
+        /// </summary>
+        private void TafReflector_CloseButtonChanged(bool active)
+        {
+            _closeButtonActive = active;
+            UpdateCloseButton();
+        }
+
+        /// <summary>
+        /// Shows the Close button while it is active and the master allows and shows it for the
+        /// active item.
+        /// </summary>
+        private void UpdateCloseButton()
+        {
+            _close.Visible = _closeButtonActive && Master.AllowActiveCloseButton() && Master.ShowCloseButton;
+        }
+
+        /// <summary>
+        /// The master reports its errors by throwing; the core traces them and goes on. The Close
+        /// button then follows the master's active item.
         /// </summary>
         private void Run(string method, MethodInvoker action)
         {
             try
             {
                 action();
+                UpdateCloseButton();
             }
             catch (Exception ex)
             {
@@ -127,6 +158,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Core
             if (_viewArea.Controls.Contains(control))
             {
                 control.BringToFront();
+                // A reopened view is switched to as its taskbar button does.
+                if (GetTaskBarButton(control) != null)
+                {
+                    SwitchTo(control);
+                }
                 return 0;
             }
             // Dialogs and message boxes keep their own size on top of the view.
@@ -179,12 +215,15 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Core
         }
 
         /// <returns>The context of the info's container type, null when it names no control type.</returns>
+        /// <exception cref="TypeLoadException">The named assembly does not hold the type.</exception>
         public TacContext BuildTacContext(TacLaunchInfo launchInfo)
         {
             if (string.IsNullOrEmpty(launchInfo.ControlType))
             {
                 return null;
             }
+            // An unknown type throws, as the framework's context builder does.
+            TafAssembly.Load(launchInfo.AssemblyName).GetType(launchInfo.ControlType, true);
             return new TacContext(launchInfo.ContainerType, null);
         }
 
