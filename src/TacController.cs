@@ -399,7 +399,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				string[] phaseMessage = {"Setting up components", "Synchronizing with controller", "Finalizing"};
 				// The keys are copied into an array because installation code may register or
 				// remove items. Enumerating the live Hashtable keys while that happens would
-				// throw.
+				// throw. InstallItems skips a key that was removed meanwhile.
 				Object[] keys = new Object[_tacItems.Keys.Count];
 				// Get all registred item keys
 				this._tacItems.Keys.CopyTo(keys, 0); 
@@ -494,7 +494,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 			foreach (object item in items)
 			{
 				// AppRoot items
-				if (((TacItemDescriptor)_tacItems[item]).Type == TacItemDescriptor.ItemType.AppRoot)
+				if (_tacItems.Contains(item) && ((TacItemDescriptor)_tacItems[item]).Type == TacItemDescriptor.ItemType.AppRoot)
 				{
 					try
 					{
@@ -513,7 +513,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				foreach (object item in items)
 				{
 					// system items
-					if (((TacItemDescriptor)_tacItems[item]).Type == TacItemDescriptor.ItemType.SysItem)
+					if (_tacItems.Contains(item) && ((TacItemDescriptor)_tacItems[item]).Type == TacItemDescriptor.ItemType.SysItem)
 					{
 						InstallItem(phase, item);
 					}

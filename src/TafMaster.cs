@@ -236,7 +236,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                         else
                             ctrl = newObj;
 
-                        if (uiShowLaunchInfo != null)
+                        if (uiShowLaunchInfo != null && ctrl is TacObject)
                         {
                             uiShowLaunchInfo.InstanceID = ((TacObject)ctrl).InstanceID;
                         }
@@ -1097,7 +1097,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                 // Reports whether views remain after the close. The count is taken after removal,
                 // so for example a stack of 3 gives 2, which returns true.
-                if (_activeViewCtrlArr.Count > 1)
+                if (_activeViewCtrlArr.Count > 0)
                 {
                     ret = true;
                 }
@@ -1572,7 +1572,8 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
         private bool OpenSystemDialog(ref TacContext contextDialog, Object dialogControl)
         {
             // The lock is set before AddControl, so a dialog requested while this one is being set
-            // up gets queued instead of opened. The lock stays set even when AddControl fails.
+            // up gets queued instead of opened. A dialog that AddControl refuses leaves the queue and
+            // releases the lock.
             _dialogLock = true;
             bool retValue = false;
             try
@@ -1597,6 +1598,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     dlgControl.Parent.Capture = false;
 
                     retValue = true;
+                }
+                else
+                {
+                    _dialogArr.Remove(new DialogItemInfo(ref contextDialog, dlgControl));
+                    _dialogLock = false;
                 }
             }
             catch (Exception e)
@@ -1643,7 +1649,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     else
                     {
                         retValue = OpenSystemDialog(ref tacc, dlgc);
-                        status = TacDialogStatus.Open;
+                        status = retValue ? TacDialogStatus.Open : TacDialogStatus.Error;
                     }
                 }
             }

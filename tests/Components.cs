@@ -5,6 +5,7 @@ using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Tps.SDK.Base;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.WinCore.TPAppFwk.Base;
+using DRAVEVIO.Robotics.WinCore.TPAppFwk.Core;
 
 namespace TafMaster.Tests
 {
@@ -91,7 +92,8 @@ namespace TafMaster.Tests
 
     /// <summary>
     /// A component without a view that records its setup phases; init data "login fails" makes
-    /// its install throw TafLoginException.
+    /// its install throw TafLoginException, "closes a view" makes it close the first view through
+    /// its site, the core.
     /// </summary>
     public class Component : ITacSetupPrePhase, ITacSetup, ITacSetupPostPhase
     {
@@ -108,6 +110,11 @@ namespace TafMaster.Tests
             if ("login fails".Equals(initData))
             {
                 throw new TafLoginException("login failed");
+            }
+            if ("closes a view".Equals(initData))
+            {
+                TacContainerContext view = ((TafCore)site).Master.GetContainerContextForItem(Calls.Views[0]);
+                ((TafCore)site).Master.CloseItem(ref view);
             }
         }
 

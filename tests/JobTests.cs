@@ -41,6 +41,14 @@ namespace TafMaster.Tests
                                      "TpsAppRootCtrl.PostInstall root", "Component.PostInstall sys" }, Calls.Log);
                 Assert.EndsWith("STARTUPREADY", p.Trace.TrimEnd());
             }
+            using (Pendant p = new Pendant())
+            {
+                p.Start(null, Pendant.Info<SystemScreen>(),
+                        Pendant.Info<Component>(TacContainerType.Invisible, "closes a view"));
+                Assert.True(Calls.Views[0].IsDisposed);
+                Assert.Contains("Component.PostInstall closes a view", Calls.Log);
+                Assert.EndsWith("STARTUPREADY", p.Trace.TrimEnd());
+            }
         }
 
         [Fact]
@@ -186,7 +194,7 @@ namespace TafMaster.Tests
                 p.Start(null, Pendant.Info<SystemScreen>());
                 SystemScreen system = (SystemScreen)Calls.Views[0];
                 p.Open<ViewA>();
-                Assert.False(p.Master.CloseActiveViewItem());
+                Assert.True(p.Master.CloseActiveViewItem());
                 Assert.Same(system, p.Master.GetActiveItem());
                 Assert.True(system.Visible);
                 Assert.Equal("SystemScreen.Notify True", Calls.Log[Calls.Log.Count - 1]);
@@ -285,6 +293,13 @@ namespace TafMaster.Tests
             using (Pendant p = new Pendant())
             {
                 TacContainerContext parent = p.ContextOf(p.Open<ViewA>());
+                Label shown = new Label();
+                TacDialogStatus refused;
+                Assert.True(p.Master.AddSystemChildItem(ref parent, shown));
+                Assert.False(p.Master.AddSystemDialog(ref parent, shown, out refused));
+                Assert.Equal(TacDialogStatus.Error, refused);
+                Assert.False(p.Master.IsSystemDialogOpen);
+
                 DialogView[] dialogs = { new DialogView(), new DialogView(), new DialogView() };
                 TacDialogStatus[] statuses = new TacDialogStatus[3];
                 for (int i = 0; i < 3; i++)
