@@ -33,7 +33,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 		private Thread _progressThread;
 		private bool _unregisterItems = true;
 		[DllImport("GTPUServicesClient.dll", EntryPoint = "progress_bar", CharSet=CharSet.Unicode)]
-		internal static extern int progress_bar(string message, uint color, int perhexcentage, bool waiting);
+		internal static extern int progress_bar(string message, uint color, int value, bool waiting);
 
 		/// <summary>
 		/// Progress value handed to progress_bar. It starts at 350 and creeps up by the step size
@@ -371,16 +371,16 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				_progress += _progress_stepsize;
 				if(_progress<600)
 				{
-					progress_bar(_progressMessage, (uint)(0x000000|0xff0000), _progress, false);
+					progress_bar(_progressMessage, 0x000000|0xff0000, _progress, false);
 				}
 				else
 				{
-					progress_bar(_progressMessage, (uint)(0x000000|0xff0000), 600, false);
+					progress_bar(_progressMessage, 0x000000|0xff0000, 600, false);
 				}
 				Thread.Sleep(80);
 			}
 			// This empty call clears the bar once the loop has ended.
-			progress_bar("", (uint)(0x000000|0x0000ff), 0, false); // To make sure progress bar disappears
+			progress_bar("", 0x000000|0x0000ff, 0, false); // To make sure progress bar disappears
 			// These values only take effect on a later start. The next run then begins at 0 and
 			// moves 6 per tick.
 			_progress_stepsize=6; // Fast progress to 100 %
@@ -438,16 +438,15 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
             }
         }
 
-        private void InstallItem(SetupPhase phase, Object item)
+        private void InstallItem(SetupPhase phase, Object key)
         {
             int start = 0, end = 0;
-            // Here the item argument is the registration key, not the component itself.
-            TacItemDescriptor tacItemDescriptor = _tacItems[item] as TacItemDescriptor;
+            TacItemDescriptor tacItemDescriptor = _tacItems[key] as TacItemDescriptor;
             if (tacItemDescriptor != null)
             {
                 if (phase == SetupPhase.PreInstall)
                 {
-                    ITacSetupPrePhase tac = tacItemDescriptor.Item as DRAVEVIO.Robotics.Taf.Base.ITacSetupPrePhase;
+                    ITacSetupPrePhase tac = tacItemDescriptor.Item as ITacSetupPrePhase;
                     if (tac != null)
                     {
                         start = Environment.TickCount;
@@ -487,18 +486,18 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 		/// login failed, and Unspecified items are never installed here. Returns -1 on a login
 		/// failure, otherwise 0.
 		/// </summary>
-		private int InstallItems(SetupPhase phase, Object[]items)
+		private int InstallItems(SetupPhase phase, Object[] keys)
 		{
 			int result = 0;
 			NetTrace.Write(string.Format("[TafMaster] .... {0} .... [{1}]\n", phase.ToString(), System.Environment.TickCount));
-			foreach (object item in items)
+			foreach (object key in keys)
 			{
 				// AppRoot items
-				if (_tacItems.Contains(item) && ((TacItemDescriptor)_tacItems[item]).Type == TacItemDescriptor.ItemType.AppRoot)
+				if (_tacItems.Contains(key) && ((TacItemDescriptor)_tacItems[key]).Type == TacItemDescriptor.ItemType.AppRoot)
 				{
 					try
 					{
-						InstallItem(phase, item);
+						InstallItem(phase, key);
 					}
 					catch (TafLoginException)
 					{
@@ -510,12 +509,12 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 			}
 			if (result >= 0)
 			{
-				foreach (object item in items)
+				foreach (object key in keys)
 				{
 					// system items
-					if (_tacItems.Contains(item) && ((TacItemDescriptor)_tacItems[item]).Type == TacItemDescriptor.ItemType.SysItem)
+					if (_tacItems.Contains(key) && ((TacItemDescriptor)_tacItems[key]).Type == TacItemDescriptor.ItemType.SysItem)
 					{
-						InstallItem(phase, item);
+						InstallItem(phase, key);
 					}
 				}
 			}
@@ -591,17 +590,16 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 		public TacContext RemoveItem(ref TacContainerContext containerContext, 
 			out Control activeItem)
 		{
-			Object item = null;
 			activeItem = null; 
 			try
 			{
-				item = _tacItems[containerContext];
-				if (item != null)
+				TacItemDescriptor descriptor = (TacItemDescriptor)_tacItems[containerContext];
+				if (descriptor != null)
 				{
-					activeItem = ((TacItemDescriptor)item).Item as Control;
+					activeItem = descriptor.Item as Control;
 					// The lookup is done by the stored item, so the overload below performs
 					// uninstall, disposal and unregistration.
-					return RemoveItem(((TacItemDescriptor)item).Item);
+					return RemoveItem(descriptor.Item);
 				}
 			}
 			catch (Exception x)
@@ -661,14 +659,13 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 					ExceptionHelp.HandleException(this, "RemoveItem", ex);
 				}
 
-				Object itemDescriptor = null;
 				ICollection keys = _tacItems.Keys;
 				foreach (object key in keys)
 				{
-					itemDescriptor = _tacItems[key];
-					if (((TacItemDescriptor)itemDescriptor).Item == item)
+					TacItemDescriptor itemDescriptor = (TacItemDescriptor)_tacItems[key];
+					if (itemDescriptor.Item == item)
 					{
-						context = ((TacItemDescriptor)itemDescriptor).Context;
+						context = itemDescriptor.Context;
 						// When UnregisterItems is false, the disposed item stays registered but
 						// its context is still returned. Removing the key and then breaking
 						// straight away avoids continuing to enumerate a Hashtable that has just
