@@ -66,14 +66,14 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
         private struct DialogItemInfo
         {
-            public TacContext Cctx;
+            public TacContext DialogContext;
             public Control DialogControl;
 
-            public DialogItemInfo(ref TacContext container, Control ctrl)
+            public DialogItemInfo(ref TacContext context, Control ctrl)
             {
                 try
                 {
-                    Cctx          = container;
+                    DialogContext = context;
                     DialogControl = ctrl;
                 }
                 catch(Exception ex)
@@ -108,7 +108,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                 // the 'NoNewInstance' setting enabled in the description file.
                 Object ctrl = null;
                 
-                // If the TacLaunchInfo object is of type UIShowTacLauchInfo, it means that it 
+                // If the TacLaunchInfo object is of type UIShowTacLaunchInfo, it means that it 
                 // comes from Taf using REST API UIShowControl
                 UIShowTacLaunchInfo uiShowLaunchInfo = launchInfo as UIShowTacLaunchInfo;
 
@@ -134,8 +134,8 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                                 ((TacObject)ctrl).AllowCloseButton = !uiShowLaunchInfo.NoCloseBtn;
                                 if (uiShowLaunchInfo.InitData != null)
                                 {
-                                    Object item2 = ((TacObject)ctrl).Control;
-                                    _tacController.ItemInitNewContext(ref item2, uiShowLaunchInfo.InitData);
+                                    Object viewControl = ((TacObject)ctrl).Control;
+                                    _tacController.ItemInitNewContext(ref viewControl, uiShowLaunchInfo.InitData);
                                 }
                                 break;
                             }
@@ -175,8 +175,8 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                                     ((TacObject)ctrl).AllowCloseButton = !uiShowLaunchInfo.NoCloseBtn;
                                     if (uiShowLaunchInfo.InitData != null)
                                     {
-                                        Object item3 = ((TacObject)ctrl).Control;
-                                        _tacController.ItemInitNewContext(ref item3, uiShowLaunchInfo.InitData);
+                                        Object viewControl = ((TacObject)ctrl).Control;
+                                        _tacController.ItemInitNewContext(ref viewControl, uiShowLaunchInfo.InitData);
                                     }
                                     
                                 }
@@ -262,25 +262,25 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                     if (res > 0)
                     {
-                        // tactci is the context of the view that was active before this one. It
-                        // decides whether the old view gets hidden or kept in the stack.
-                        TacContext tactci = _tacController.GetItemContext(_activeCtrl == null ? null : _activeCtrl.Control);
+                        // The context of the view that was active before this one decides whether
+                        // the old view gets hidden or kept in the stack.
+                        TacContext activeContext = _tacController.GetItemContext(_activeCtrl == null ? null : _activeCtrl.Control);
 
                         if (context.ContainerType == TacContainerType.Screen || context.ContainerType == TacContainerType.SDKScreen)
                         {
-                            if (tactci != null)
+                            if (activeContext != null)
                             {
                                 // A screen that replaces another screen hides and deactivates it.
                                 // The replaced screen is still in _activeViewCtrlArr from when it
                                 // was opened, so it can come back when the new one closes.
-                                if (tactci.ContainerType == TacContainerType.Screen ||
-                                    tactci.ContainerType == TacContainerType.SDKScreen)
+                                if (activeContext.ContainerType == TacContainerType.Screen ||
+                                    activeContext.ContainerType == TacContainerType.SDKScreen)
                                 {
                                     if (_activeCtrl != null)
                                     {
-                                        Object ctrl1 = (Control)_activeCtrl;
+                                        Object activeItem = (Control)_activeCtrl;
                                         ((Control)_activeCtrl).Hide();
-                                        _tacController.DeactivateItem(ref ctrl1);
+                                        _tacController.DeactivateItem(ref activeItem);
                                     }
                                 }
                                 else
@@ -747,7 +747,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 		bool ITafMaster.CreateItem(ref TacLaunchInfo launchInfo, out TacContainerContext containerContext)
         {
 			bool                    retValue    = false;
-            TacObject               teTacObject = null;
+            TacObject               prodScrApp  = null;
 
             try
             {
@@ -759,11 +759,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                 {
                     foreach (Object item in _activeProdScrAppArr)
                     {
-                        teTacObject = item as TacObject;
-                        if (teTacObject != null)
+                        prodScrApp = item as TacObject;
+                        if (prodScrApp != null)
                         {
-                            if (teTacObject.AssemblyName == launchInfo.AssemblyName &&
-                                teTacObject.ControlType == launchInfo.ControlType)
+                            if (prodScrApp.AssemblyName == launchInfo.AssemblyName &&
+                                prodScrApp.ControlType == launchInfo.ControlType)
                             {
                                 if (_activeCtrl != null && _activeCtrl.Control != _prodScrCtrl)
                                 {
@@ -781,7 +781,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                                 }
 
                                 TafReflectionMessage message = new TafReflectionMessage("PRODUCTION SCREEN", "CREATEDBYTAF");
-                                message.Data = teTacObject.Control;
+                                message.Data = prodScrApp.Control;
                                 TafReflector.SendTafReflectorMessage(message);
 
                                 containerContext = new TacContainerContext();
@@ -861,18 +861,18 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     }
 
                 }
-                catch (Exception e3)
+                catch (Exception e)
                 {
                     // UIShowControl
                     if (uiLaunchInfo != null)
                     {
                         uiLaunchInfo.SetStatus(UIShowTacLaunchInfo.StatusValues.ErrorGetType);
-                        ExceptionHelp.TraceHandledSystemExceptions(this, "ITafMaster.CreateItem", e3);
+                        ExceptionHelp.TraceHandledSystemExceptions(this, "ITafMaster.CreateItem", e);
                         containerContext = null;
                         return false;
                     }
 
-                    ExceptionHelp.ReThrowException(this, "ITafMaster.CreateItem", e3,
+                    ExceptionHelp.ReThrowException(this, "ITafMaster.CreateItem", e,
                                     String.Format(" Could not get TacContext for '{0}' ", (launchInfo.AssemblyName)));
                 }
 
@@ -1091,8 +1091,8 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
             try
             {
-                TacContext tacci = _tacController.GetItemContext(_activeCtrl.Control);
-                TacContainerContext containerContext = tacci.ContainerContext;
+                TacContext activeContext = _tacController.GetItemContext(_activeCtrl.Control);
+                TacContainerContext containerContext = activeContext.ContainerContext;
                 (this as ITafMaster).CloseItem(ref containerContext);
 
                 // Reports whether views remain after the close. The count is taken after removal,
@@ -1161,11 +1161,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                 foreach (Object item in coll)
                 {
                     containerContext = (TacContainerContext)item;
-                    Object status = GetItemForContainerContext(ref containerContext);
+                    Object registeredItem = GetItemForContainerContext(ref containerContext);
                     //dont close system items
-                    string statusStr = status.ToString();
-                    if (!statusStr.EndsWith("TpsMessageBox") && !statusStr.EndsWith("GTPUMessageBox")
-                         && !statusStr.EndsWith("TpsAppRootCtrl") )
+                    string itemName = registeredItem.ToString();
+                    if (!itemName.EndsWith("TpsMessageBox") && !itemName.EndsWith("GTPUMessageBox")
+                         && !itemName.EndsWith("TpsAppRootCtrl") )
                     { controlsToClose.Add(item); }
                 }
                 // Closing is done in a second pass because CloseItem alters the controller's key
@@ -1747,7 +1747,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                 if (!_dialogLock && _dialogArr.Count > 0)
                 {
                     dii = (DialogItemInfo)_dialogArr[0];
-                    OpenSystemDialog(ref dii.Cctx, dii.DialogControl);
+                    OpenSystemDialog(ref dii.DialogContext, dii.DialogControl);
                 }
 
                 if (_dialogArr.Count == 0)
@@ -1852,10 +1852,10 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
             {
                 // The sender is the inner SDK form. Closing goes through the wrapper that was
                 // registered for it.
-                object know = _sdkViewWrappers[sender];
-                if (know != null)
+                object wrapper = _sdkViewWrappers[sender];
+                if (wrapper != null)
                 {
-                    TacForm_Closed(know, e);
+                    TacForm_Closed(wrapper, e);
                 }
             }
             catch (Exception ex)
@@ -1898,8 +1898,8 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                 if (taskBarButton == null)
                     return false;
                 
-                Type type2      = taskBarButton.GetType();
-                FieldInfo finfo = type2.GetField("TaskBarButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance);
+                Type buttonType = taskBarButton.GetType();
+                FieldInfo finfo = buttonType.GetField("TaskBarButtonPressed", BindingFlags.NonPublic | BindingFlags.Instance);
 
                 if (finfo != null)
                 {
