@@ -118,23 +118,22 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     // An InstanceID from a UIShowControl request must point to a view with the
                     // same assembly and type. If it points to a different one, the request is
                     // rejected rather than opening a new view.
-                    foreach (Object item in _activeViewCtrlArr)
+                    foreach (TacObject item in _activeViewCtrlArr)
                     {
-                        if (((TacObject)item).InstanceID == uiShowLaunchInfo.InstanceID)
+                        if (item.InstanceID == uiShowLaunchInfo.InstanceID)
                         {
-                            if ( ((TacObject)item).AssemblyName == uiShowLaunchInfo.AssemblyName
-                                && ((TacObject)item).ControlType == uiShowLaunchInfo.ControlType)
+                            if ( item.AssemblyName == uiShowLaunchInfo.AssemblyName
+                                && item.ControlType == uiShowLaunchInfo.ControlType)
                             {
                                 ctrl = item;
-                                TacContainerContext containerContext = new TacContainerContext(ctrl);
-                                context.ContainerContext = containerContext;
+                                context.ContainerContext = new TacContainerContext(ctrl);
                                 // Reusing an existing view must not add a second taskbar entry, so
                                 // AddControl is told this is not a new instance.
                                 launchInfo.CreateNewInstance = false;
-                                ((TacObject)ctrl).AllowCloseButton = !uiShowLaunchInfo.NoCloseBtn;
+                                item.AllowCloseButton = !uiShowLaunchInfo.NoCloseBtn;
                                 if (uiShowLaunchInfo.InitData != null)
                                 {
-                                    Object viewControl = ((TacObject)ctrl).Control;
+                                    Object viewControl = item.Control;
                                     _tacController.ItemInitNewContext(ref viewControl, uiShowLaunchInfo.InitData);
                                 }
                                 break;
@@ -155,12 +154,12 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                 {
                     if (ctrl == null)
                     {
-                        foreach (Object item in _activeViewCtrlArr)
+                        foreach (TacObject item in _activeViewCtrlArr)
                         {
-                            TacContext ctx = _tacController.GetItemContext(((TacObject)item).Control);
+                            TacContext ctx = _tacController.GetItemContext(item.Control);
                             // If the control already exists
-                            if (((TacObject)item).AssemblyName == launchInfo.AssemblyName
-                                && ((TacObject)item).ControlType == launchInfo.ControlType)
+                            if (item.AssemblyName == launchInfo.AssemblyName
+                                && item.ControlType == launchInfo.ControlType)
                             {
                                 ctrl = item;
                                 context.ContainerContext = ctx.ContainerContext;
@@ -171,11 +170,11 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                                 {
                                     // The caller is handed back the InstanceID of the reused view
                                     // so that later requests can address it directly.
-                                    uiShowLaunchInfo.InstanceID = ((TacObject)item).InstanceID;
-                                    ((TacObject)ctrl).AllowCloseButton = !uiShowLaunchInfo.NoCloseBtn;
+                                    uiShowLaunchInfo.InstanceID = item.InstanceID;
+                                    item.AllowCloseButton = !uiShowLaunchInfo.NoCloseBtn;
                                     if (uiShowLaunchInfo.InitData != null)
                                     {
-                                        Object viewControl = ((TacObject)ctrl).Control;
+                                        Object viewControl = item.Control;
                                         _tacController.ItemInitNewContext(ref viewControl, uiShowLaunchInfo.InitData);
                                     }
                                     
@@ -253,8 +252,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     }
                 }
 
-                TacObject tacCtrl = null;
-                tacCtrl = ctrl as TacObject;
+                TacObject tacCtrl = ctrl as TacObject;
                 if (ctrl != null && tacCtrl != null)
                 {
                     // add an entry to the TPAppFwkUIManager
@@ -339,10 +337,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 				{
                     if (ctrl != null || context.ContainerType == TacContainerType.Invisible)
                     {
-                        TacContainerContext containerContext =
-                            new TacContainerContext(ctrl);
-
-                        context.ContainerContext = containerContext;
+                        context.ContainerContext = new TacContainerContext(ctrl);
                         Object tmpObj = null;
 
                         if (ctrl is TacObject) tmpObj = ((TacObject)ctrl).Control;
@@ -663,14 +658,13 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                             {
                                 // The app root has no window, so its object hash code stands in as
                                 // the container descriptor.
-                                TacContainerContext containerContext = new TacContainerContext(
+                                context.ContainerContext = new TacContainerContext(
                                                                         new IntPtr(appRootObj.GetHashCode()));
-                                context.ContainerContext = containerContext;
                                 
                                 _tacController.RegisterItem(ref appRootObj, info.InitData, ref context, TacItemDescriptor.ItemType.AppRoot);
                                 int time_end = Environment.TickCount;
                                 NetTrace.Write(string.Format("[TafMaster] AppRootItem : '{0}' created - {1} ms [{2}]\n",
-                                                                info.ControlType, ((Int32)(time_end - time_start)), time_end));
+                                                                info.ControlType, time_end - time_start, time_end));
                                 return true;
                             }
                         }
@@ -720,7 +714,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                         success         = CreateItem(ref sysItemLaunchTci, ref context, false, true);
                         int time_end    = Environment.TickCount;
                         NetTrace.Write(string.Format("[TafMaster] SystemItem : '{0}' created - {1} ms [{2}]\n",
-                                                     tali.ControlType, ((Int32)(time_end - time_start)), time_end));
+                                                     tali.ControlType, time_end - time_start, time_end));
                     }
                     else
                     {
@@ -884,18 +878,18 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                     if (context.ContainerType == TacContainerType.SDKScreen ||
                         context.ContainerType == TacContainerType.Screen)
                     {
-                        foreach (Object item in _activeViewCtrlArr)
+                        foreach (TacObject item in _activeViewCtrlArr)
                         {
-                            TacContext ctx = _tacController.GetItemContext(((TacObject)item).Control);
+                            TacContext ctx = _tacController.GetItemContext(item.Control);
 
                             if (ctx.ContainerType == TacContainerType.SDKScreen
-                                && ((TacObject)item).Control.GetType().ToString() == launchInfo.ControlType)
+                                && item.Control.GetType().ToString() == launchInfo.ControlType)
                             {
                                 viewAlreadyOpened = true;
                                 break;
                             }
                             else if (ctx.ContainerType == TacContainerType.Screen &&
-                                ((TacObject)item).Control.GetType().ToString() == launchInfo.ControlType
+                                item.Control.GetType().ToString() == launchInfo.ControlType
                                 && !launchInfo.CreateNewInstance)
                             {
                                 viewAlreadyOpened = true;
@@ -908,9 +902,9 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
                         // if controller version, there's need to check instanceId
                         if (uiLaunchInfo != null)
                         {
-                            foreach (Object item in _activeViewCtrlArr)
+                            foreach (TacObject item in _activeViewCtrlArr)
                             {
-                                if (((TacObject)item).InstanceID == uiLaunchInfo.InstanceID)
+                                if (item.InstanceID == uiLaunchInfo.InstanceID)
                                 {
                                     viewAlreadyOpened = true;
                                     break;
@@ -1142,7 +1136,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
             try
             {
                 TacContainerContext containerContext;
-                ITafMaster tafMaster = (ITafMaster)this;
+                ITafMaster tafMaster = this;
                 ICollection coll = _tacController.TacItemKeys;
                 ArrayList controlsToClose = new ArrayList();
                 _tacController.UnregisterItems = true;
@@ -1294,15 +1288,15 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
             {
                 if (_activeViewCtrlArr.Count > 0)
                 {
-                    Object item = _activeViewCtrlArr[_activeViewCtrlArr.Count - 1];
+                    TacObject item = (TacObject)_activeViewCtrlArr[_activeViewCtrlArr.Count - 1];
                     _activeViewCtrlArr.Remove(item);
 
-                    Control ctrl = ((TacObject)item).Control as Control;
+                    Control ctrl = item.Control as Control;
 
                     if (ctrl != null)
                     {
                         ctrl.Show();
-                        _activeCtrl = (TacObject)item;
+                        _activeCtrl = item;
                         return true;
                     }
                 }
@@ -1356,12 +1350,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
         {
             if (_activeCtrl != null)
             {
-                TacObject tempCtrl = _activeCtrl as TacObject;
-                if (tempCtrl != null)
-                {
-                    return tempCtrl.Control;
-                }
-
+                return _activeCtrl.Control;
             }
 
             return null;
@@ -1473,7 +1462,6 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                         if (parentTci != null)
                         {
-                            TacContainerContext tcc = parentTci.ContainerContext;
                             Control parentCtrl      = _tacController.GetItem(ref parentContainerContext) as Control;
 
                             if (parentCtrl != null)
@@ -1668,7 +1656,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
         {
             get
             {
-                return _dialogArr.Count > 0 ? true : false;
+                return _dialogArr.Count > 0;
             }
         }
 
@@ -1752,8 +1740,7 @@ namespace DRAVEVIO.Robotics.WinCore.TPAppFwk.Runtime
 
                 if (_dialogArr.Count == 0)
                 {
-                    TafReflectionMessage msg = new TafReflectionMessage("SYSTEM_DIALOG", "NONE");
-                    TafReflector.SendTafReflectorMessage(msg);
+                    TafReflector.SendTafReflectorMessage(new TafReflectionMessage("SYSTEM_DIALOG", "NONE"));
                 }
             }
             catch (Exception e)
